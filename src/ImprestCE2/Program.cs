@@ -1,0 +1,18 @@
+using System;
+using System.Windows.Forms;
+
+namespace ImprestCE2
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [MTAThread]
+        static void Main()
+        {
+            // Blocks until FormMain closes. The application ends when Run returns.
+            Application.Run(new FormMain());
+        }
+    }
+}
