@@ -108,10 +108,8 @@ public class PLUFile
             CurrPLURec.ItemCode = sFlds[1];
             CurrPLURec.Description = sFlds[2].Trim();
             CurrPLURec.UoM = sFlds[3].Trim();
-            // The quantities are parsed as Int16, so a value above 32767 throws OverflowException
-            // even though the fields allow 7 digits.
-            CurrPLURec.MinQty = Convert.ToInt16(sFlds[4]);
-            CurrPLURec.MaxQty = Convert.ToInt16(sFlds[5]);
+            CurrPLURec.MinQty = Convert.ToInt32(sFlds[4]);
+            CurrPLURec.MaxQty = Convert.ToInt32(sFlds[5]);
 
             CurrRecordNb = RecordNb;
             //When the 'ALL...' Location is found it is a bit strange

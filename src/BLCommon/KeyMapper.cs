@@ -41,14 +41,15 @@ namespace BLCommon
         {
             if (Form.ActiveForm == null || Form.ActiveForm.ActiveControl == null) return;
             Control TheControl = Form.ActiveForm.ActiveControl;
-            Message Msg = Message.Create(TheControl.Handle, WM_KEYDOWN, (IntPtr)TheKey, IntPtr.Zero);
+            IntPtr hWnd = TheControl.Handle;
+            Message Msg = Message.Create(hWnd, WM_KEYDOWN, (IntPtr)TheKey, IntPtr.Zero);
             TheControl.WindowTarget.OnMessage(ref Msg);
             if (TheKey == Keys.Back || TheKey == Keys.Space)
             {
-                Msg = Message.Create(TheControl.Handle, WM_CHAR, (IntPtr)TheKey, IntPtr.Zero);
+                Msg = Message.Create(hWnd, WM_CHAR, (IntPtr)TheKey, IntPtr.Zero);
                 TheControl.WindowTarget.OnMessage(ref Msg);
             }
-            Msg = Message.Create(TheControl.Handle, WM_KEYUP, (IntPtr)TheKey, IntPtr.Zero);
+            Msg = Message.Create(hWnd, WM_KEYUP, (IntPtr)TheKey, IntPtr.Zero);
             TheControl.WindowTarget.OnMessage(ref Msg);
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BLCommon;
 using Xunit;
@@ -25,6 +26,25 @@ namespace ImprestCE2.Tests
         static Dialogs()
         {
             Directory.CreateDirectory(Folder);
+        }
+
+        [DllImport("libX11.so.6")]
+        static extern IntPtr XOpenDisplay(IntPtr Name);
+        [DllImport("libX11.so.6")]
+        static extern int XSetInputFocus(IntPtr Display, IntPtr Window, int RevertTo, IntPtr Time);
+        [DllImport("libX11.so.6")]
+        static extern int XFlush(IntPtr Display);
+        static readonly IntPtr Display = XOpenDisplay(IntPtr.Zero);
+
+        /// <summary>
+        /// Gives the form the X input focus, as a click would: with no window manager under Xvfb
+        /// nothing else makes it the active form that KeyMapper hands keys to.
+        /// </summary>
+        public static void Activate(Form f)
+        {
+            XSetInputFocus(Display, f.Handle, 2, IntPtr.Zero);
+            XFlush(Display);
+            Pump();
         }
 
         public Dialogs(params Action<Form>[] answers)
@@ -63,7 +83,7 @@ namespace ImprestCE2.Tests
         /// <summary>Types into the dialog's focused box and presses the key.</summary>
         public static Action<Form> Type(string Text, Keys Key)
         {
-            return f => { f.ActiveControl.Text = Text; KeyMapper.SendKey(Key); };
+            return f => { Activate(f); f.ActiveControl.Text = Text; KeyMapper.SendKey(Key); };
         }
 
         /// <summary>Lets the form's own message loop run a little.</summary>
