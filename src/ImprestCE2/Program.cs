@@ -11,8 +11,10 @@ namespace ImprestCE2
         [MTAThread]
         static void Main()
         {
-            // Blocks until FormMain closes. The application ends when Run returns.
-            Application.Run(new FormMain());
+            // Blocks until FormMain closes. The application ends when Run returns. A second copy
+            // has already closed FormMain in its constructor, so it ends at once.
+            FormMain TheFormMain = new FormMain();
+            if (!TheFormMain.IsDisposed) Application.Run(TheFormMain);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace ImprestCE2.Tests
     public class Dialogs : IDisposable
     {
         public readonly List<string> Seen = new List<string>();
+        public readonly List<DialogResult> Results = new List<DialogResult>();
         private readonly Queue<Action<Form>> Answers;
         private readonly HashSet<Form> Known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
         private readonly Timer TheTimer = new Timer { Interval = 50 };
@@ -57,6 +58,9 @@ namespace ImprestCE2.Tests
                     if (!f.Modal || !f.Visible || !Known.Add(f)) continue;
                     Seen.Add(Describe(f));
                     (Answers.Count > 0 ? Answers.Dequeue() : Reply(DialogResult.Cancel))(f);
+                    // One that the answer did not close is closed with Abort, so no test hangs
+                    if (f.DialogResult == DialogResult.None) f.DialogResult = DialogResult.Abort;
+                    Results.Add(f.DialogResult);
                 }
             };
             TheTimer.Start();
@@ -72,7 +76,7 @@ namespace ImprestCE2.Tests
             FieldInfo MsgText = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             string Text = MsgText != null ? (string)MsgText.GetValue(f)
                 : string.Join(" ", f.Controls.Cast<Control>().Where(c => c is Label && c.Visible).Select(c => c.Text));
-            return f.Text + ": " + Text;
+            return (f.Text != "" ? f.Text : f.Name) + ": " + Text;
         }
 
         public static Action<Form> Reply(DialogResult Result)
@@ -83,7 +87,23 @@ namespace ImprestCE2.Tests
         /// <summary>Types into the dialog's focused box and presses the key.</summary>
         public static Action<Form> Type(string Text, Keys Key)
         {
-            return f => { Activate(f); f.ActiveControl.Text = Text; KeyMapper.SendKey(Key); };
+            return f => { f.ActiveControl.Text = Text; Press(Key)(f); };
+        }
+
+        public static Action<Form> Press(Keys Key)
+        {
+            return f => { Activate(f); KeyMapper.SendKey(Key); };
+        }
+
+        /// <summary>Calls one of the form's own handlers, as its events do.</summary>
+        public static void Call(object Target, string Method, params object[] Args)
+        {
+            Target.GetType().GetMethod(Method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Target, Args);
+        }
+
+        public static T Field<T>(object Target, string Name)
+        {
+            return (T)Target.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Target);
         }
 
         /// <summary>Lets the form's own message loop run a little.</summary>
