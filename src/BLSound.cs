@@ -12,7 +12,7 @@ public class BLSound
     [DllImport("coredll.dll", CharSet = CharSet.Unicode)]
     private static extern bool PlaySound(string szSound, IntPtr hMod, int flags);
 
-    public string WavFilename;
+    private string WavFilename;
 
     public BLSound(string Filename)
     {

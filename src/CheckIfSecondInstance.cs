@@ -7,7 +7,7 @@ using System.IO;
 /// </summary>
 public class CheckIfSecondInstance
 {
-    public string MutexFilename;                // File Name
+    private string MutexFilename;               // File Name
     private FileStream fsMutex;                 // Held open and locked for the life of the process
 
     public CheckIfSecondInstance(string Filename)

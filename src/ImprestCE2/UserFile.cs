@@ -24,10 +24,10 @@ namespace ImprestCE2
         /// </summary>
         const int USERRECLEN = LOCATIONLEN + ITEMCODELEN + QTYLEN + IMPMETHODLEN + VALIDATEDLEN + AUTOMAXLEN + DELETEDLEN + 8;
 
-        public string UserFilename;                  // File Name
+        private string UserFilename;                 // File Name
         private FileStream fsUser;                   // Filestream
         public long RecordCount;                     // No of records in the User File
-        public long CurrRecordNb;                    // Current record number
+        private long CurrRecordNb;                   // Current record number
         public UserMemRecord CurrUserRec;            // The current read User record
 
         public UserFile(string Filename)
@@ -65,7 +65,7 @@ namespace ImprestCE2
             Close();
             File.Delete(UserFilename);
         }
-        public bool ReadRecord(long RecordNb)
+        private void ReadRecord(long RecordNb)
         {
             byte[] UserRecBytes = new byte[USERRECLEN];
 
@@ -81,7 +81,6 @@ namespace ImprestCE2
             CurrUserRec.AutoMaxQty = sFlds[5] == "Y";
             CurrUserRec.Deleted = sFlds[6].StartsWith("Y");
             CurrRecordNb = RecordNb;
-            return true;
         }
         private bool WriteRecord(long RecordNb)
         {
