@@ -97,9 +97,10 @@ public static class BLLaserScanner2
     //Do the trigger, as it were.
     public static void OnScanned(string BarcodeStr, string Symbology)
     {
-        if (f != null)
+        ScannedEventHandler handler = f;
+        if (handler != null)
         {
-            f.Invoke(BarcodeStr, Symbology);
+            handler.Invoke(BarcodeStr, Symbology);
         }
     }
 

@@ -119,6 +119,7 @@ public class DeviceSpecific
         process.StartInfo.FileName = "\\Windows\\CTLPNL.exe";
 
         process.Start();
+        process.Dispose();
     }
     public static int GetBatteryLevelPercent()
     {
@@ -364,6 +365,7 @@ public class DeviceSpecific
         process.StartInfo.FileName = "\\Windows\\SCU.exe";
 
         process.Start();
+        process.Dispose();
     }
 
     public static void WarmBoot()
@@ -397,6 +399,7 @@ public class DeviceSpecific
             // CreateSubKey opens the key if it exists or creates it. The value is written as 1.
             Microsoft.Win32.RegistryKey AppKey = rkeyHKCU.CreateSubKey("ControlPanel\\SIP");
             AppKey.SetValue("TurnOffAutoDeploy", (object)1);
+            AppKey.Close();
             return true;
         }
         catch (System.Exception Ex)
@@ -410,9 +413,7 @@ public class DeviceSpecific
     }
     public static bool DisableSIP()
     {
-        // The result of the registry write is not passed on. A failure shows only as the message
-        // box inside.
-        DisableSIPInRegistry();
-        return true;
+        // A failed registry write shows the message box inside and returns false.
+        return DisableSIPInRegistry();
     }
 }

@@ -299,6 +299,7 @@ namespace ImprestCE2
                 // AppVer rather than fail.
                 RegistryKey regKey = key.CreateSubKey("Software\\EvnoTia\\" + AppName);
                 regKey.SetValue("AppVer", AppVer);
+                regKey.Close();
                 return true;
             }
             catch (Exception ex)

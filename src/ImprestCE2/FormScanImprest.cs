@@ -564,6 +564,8 @@ namespace ImprestCE2
 				DisplayCurrentItemQuantities();
 				break;
 			case FormStates.State_ItemNotFoundAskItem:
+				// A deleted record's method must not carry over to the next item either.
+				FImprestMethod = FOrigImprestMethod;
 				DoQtyLabelTitle(true);
 				DoDisplayByImprestMethod();
 				DoDisplayByValidation();
@@ -792,6 +794,19 @@ namespace ImprestCE2
 							{								
 								DoFormState(FormStates.State_AskItem);
 							}
+						}
+						else
+						{
+							DoFormState(FormStates.State_AskItem);
+						}
+					}
+					else if (FImprestMethod == Defines.ImprestMethod.DontAskQty)
+					{
+						// No maximum is known, so the record is saved as auto maximum with
+						// quantity 0 and shown as Max.
+						if (!AddUserRecord(0, true))
+						{
+							DoFormState(CurrentState);
 						}
 						else
 						{

@@ -172,16 +172,42 @@ namespace ImprestCE2.Tests
         }
 
         [Fact]
+        public void DeletingARecordOfTheOtherMethodLeavesTheConfiguredOneForTheNextItem()
+        {
+            File.WriteAllText(OrderFile, string.Format("{0,20}|{1,20}|{2,7}|1|Y|Y|N\r\n", "WARD1", "ITEM1", 10));
+            Open("<ImprestMethod>2</ImprestMethod>", No, Yes);
+            Type("WARD1");
+            Type("ITEM1");
+            Type("ITEM2");
+            Assert.Equal("textBoxQuantity", TheForm.ActiveControl.Name);
+            Type("7");
+            Assert.Equal(new[] { "WARD1|ITEM1|10|1|Y|Y|Y", "WARD1|ITEM2|7|2|Y|N|N" }, OrderRecords());
+        }
+
+        [Fact]
+        public void WithoutValidationDontAskQtySavesMaxWithoutAsking()
+        {
+            File.Delete(Dialogs.Folder + "ImprestCE2_Download.txt");
+            Open("<ValidateData2>false</ValidateData2>", Cancel);
+            Type("ANYWHERE");
+            Type("WHATEVER");
+            Assert.Equal("textBoxItem", TheForm.ActiveControl.Name);
+            Type("WHATEVER");
+            Assert.Equal(new[] { "Question: Item WHATEVER\ralready scanned\rQty Ordered: Max" }, D.Seen);
+            Assert.Equal(new[] { "ANYWHERE|WHATEVER|0|1|N|Y|N" }, OrderRecords());
+        }
+
+        [Fact]
         public void WithoutValidationAnyCodesAreTakenAndQtyIsAsked()
         {
             File.Delete(Dialogs.Folder + "ImprestCE2_Download.txt");
-            Open("<ValidateData2>false</ValidateData2>");
+            Open("<ValidateData2>false</ValidateData2><ImprestMethod>2</ImprestMethod>");
             Type("ANYWHERE");
             Type("WHATEVER");
             Assert.Equal("textBoxQuantity", TheForm.ActiveControl.Name);
             Type("12");
             Assert.Empty(D.Seen);
-            Assert.Equal(new[] { "ANYWHERE|WHATEVER|12|1|N|N|N" }, OrderRecords());
+            Assert.Equal(new[] { "ANYWHERE|WHATEVER|12|2|N|N|N" }, OrderRecords());
         }
 
         [Fact]
