@@ -71,7 +71,7 @@ public static class BLLaserScanner2
 
     // Event stuff ---------
     public delegate void ScannedEventHandler(string BarcodeStr, string Symbology);
-    private static ScannedEventHandler f;
+    private static ScannedEventHandler scannedHandlers;
 
     //These two items accept and call corresponding methods to
     //attach and detach methods to be used for trigger events.
@@ -84,20 +84,20 @@ public static class BLLaserScanner2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         add
         {
-            f += value;
+            scannedHandlers += value;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         remove
         {
-            f -= value;
+            scannedHandlers -= value;
         }
     }
 
     //Do the trigger, as it were.
     public static void OnScanned(string BarcodeStr, string Symbology)
     {
-        ScannedEventHandler handler = f;
+        ScannedEventHandler handler = scannedHandlers;
         if (handler != null)
         {
             handler.Invoke(BarcodeStr, Symbology);

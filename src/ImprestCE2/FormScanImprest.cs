@@ -347,12 +347,12 @@ namespace ImprestCE2
 
 		private void FormScanImprest_Load(object sender, System.EventArgs e)
 		{
-			BLXMLIniFile TheJunk = new BLXMLIniFile("\\Flashdisk\\BLData\\", "ImprestCE2");
-			FValidateData = TheJunk.GetSetting("General", "ValidateData2", true);
-			FAcceptAnyValidItem = TheJunk.GetSetting("General", "AcceptAnyValidItem", false);
-			FOrigImprestMethod = (Defines.ImprestMethod)TheJunk.GetSetting("General", "ImprestMethod", 1);
+			BLXMLIniFile TheIniFile = new BLXMLIniFile("\\Flashdisk\\BLData\\", "ImprestCE2");
+			FValidateData = TheIniFile.GetSetting("General", "ValidateData2", true);
+			FAcceptAnyValidItem = TheIniFile.GetSetting("General", "AcceptAnyValidItem", false);
+			FOrigImprestMethod = (Defines.ImprestMethod)TheIniFile.GetSetting("General", "ImprestMethod", 1);
 			FImprestMethod = FOrigImprestMethod;
-			FAllowMoreThanMax = TheJunk.GetSetting("General", "AllowMoreThanMax", false);
+			FAllowMoreThanMax = TheIniFile.GetSetting("General", "AllowMoreThanMax", false);
 
 			ItemUserFile = new UserFile("\\Flashdisk\\BLData\\ImprestCE2.txt");
 			// If either file cannot be opened the form closes straight away; Closed still runs and
