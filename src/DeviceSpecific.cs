@@ -398,7 +398,7 @@ public class DeviceSpecific
         {
             // CreateSubKey opens the key if it exists or creates it. The value is written as 1.
             Microsoft.Win32.RegistryKey AppKey = rkeyHKCU.CreateSubKey("ControlPanel\\SIP");
-            AppKey.SetValue("TurnOffAutoDeploy", (object)1);
+            AppKey.SetValue("TurnOffAutoDeploy", 1);
             AppKey.Close();
             return true;
         }

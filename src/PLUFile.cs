@@ -136,7 +136,7 @@ public class PLUFile
     //Where one record might have the same key as the search.)
     public bool BinSearchForLocation(string LocnCode)
     {
-        long LowBnd, UppBnd, SplitPnt, RecNb;
+        long LowBnd, UppBnd, SplitPnt;
         int Compare;
         bool Found = false;
 
@@ -151,8 +151,7 @@ public class PLUFile
         while ((!Found) && (LowBnd <= UppBnd))
         {
             SplitPnt = (LowBnd + UppBnd) / 2;
-            RecNb = SplitPnt;
-            if (!ReadRecord(RecNb)) return false;
+            if (!ReadRecord(SplitPnt)) return false;
             
             Compare = String.Compare(LocnCode, CurrPLURec.LocnCode,
                 StringComparison.Ordinal);
@@ -168,7 +167,7 @@ public class PLUFile
     //Using Binary search for a Location/Item Code Combo
     public bool BinSearchForLocationItem(string LocnCode, string ItemCode)
     {
-        long LowBnd, UppBnd, SplitPnt, RecNb;
+        long LowBnd, UppBnd, SplitPnt;
         int Compare;
         bool Found = false;
 
@@ -180,8 +179,7 @@ public class PLUFile
         while ((!Found) && (LowBnd <= UppBnd))
         {
             SplitPnt = (LowBnd + UppBnd) / 2;
-            RecNb = SplitPnt;
-            if (!ReadRecord(RecNb)) return false;
+            if (!ReadRecord(SplitPnt)) return false;
             
             Compare = string.Compare(SearchStr, CurrPLURec.LocnCode + CurrPLURec.ItemCode,
                 StringComparison.Ordinal);

@@ -402,7 +402,7 @@ namespace ImprestCE2
         {     
             // Gives 24-hour time, e.g. 14:05. The timer ticks every 1000 ms, so the minute changes
             // within a second.
-            labelClock.Text = String.Format("{0:HH}:{0:mm}", DateTime.Now, DateTime.Now);
+            labelClock.Text = String.Format("{0:HH}:{0:mm}", DateTime.Now);
         }
 
 //--------------------------------================================---------------------------------//
